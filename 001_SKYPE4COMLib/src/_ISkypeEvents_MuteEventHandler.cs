@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+namespace SKYPE4COMLib
+{
+	/// <summary>
+	/// Carries only the new mute state as a boolean flag.
+	/// </summary>
+	[TypeIdentifier("03282b5d-b38f-469d-849a-09b0a7f4881b", "SKYPE4COMLib._ISkypeEvents_MuteEventHandler")]
+	public delegate void _ISkypeEvents_MuteEventHandler([In]bool Mute);
+}

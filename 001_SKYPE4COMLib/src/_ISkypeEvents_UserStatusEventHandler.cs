@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+namespace SKYPE4COMLib
+{
+	/// <summary>
+	/// Carries only the new user status value, with no user argument.
+	/// </summary>
+	[TypeIdentifier("03282b5d-b38f-469d-849a-09b0a7f4881b", "SKYPE4COMLib._ISkypeEvents_UserStatusEventHandler")]
+	public delegate void _ISkypeEvents_UserStatusEventHandler([In]TUserStatus Status);
+}
