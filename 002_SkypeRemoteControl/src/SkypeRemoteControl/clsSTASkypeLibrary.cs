@@ -355,7 +355,7 @@ namespace SkypeRemoteControl
 
                 // Only received messages become commands; sent and other statuses are ignored, so
                 // the program's own replies are never run as commands.
-                if (messageDirection == clsSkypeLibrary.eMessageDirection.Status_RECEIVED)
+                if (messageDirection == clsSkypeLibrary.eMessageDirection.Received)
                 {
                     lock(mAutoBufferLock)
                     {
