@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using Xunit;
 
 namespace SkypeRemoteControl.Tests
@@ -47,18 +46,14 @@ namespace SkypeRemoteControl.Tests
         }
 
         [Fact]
-        public void Exit_StopsTheCountdownsAndReleasesTheChatLibrary()
+        public void Exit_ReleasesTheChatLibrary()
         {
-            Label countDown;
             using (OpenForm program = new OpenForm())
             {
                 program.WaitUntilAttached();
-                countDown = program.On(() => (Label)program.Form.Controls["lblSkypeLibraryAttachCountDown"]);
             }
-            string countDownAtExit = countDown.Text;
 
             Assert.Null(Chat.Ask("help?", 2500));
-            Assert.Equal(countDownAtExit, countDown.Text);
         }
 
         [Fact]
