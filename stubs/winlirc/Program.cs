@@ -45,7 +45,6 @@ string Answer(string request)
     string[] words = request.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     string[]? data = null;
     string? error = null;
-    string[]? buttons = null;
 
     if (words.Length == 1 && words[0] == "LIST")
     {
@@ -60,7 +59,7 @@ string Answer(string request)
     }
     else if (words.Length == 4 && words[0] == "SEND_ONCE")
     {
-        if (!remotes.TryGetValue(words[1], out buttons))
+        if (!remotes.TryGetValue(words[1], out string[]? buttons))
         {
             error = "unknown remote: " + words[1];
         }
