@@ -1,3 +1,5 @@
+using System;
+using System.Configuration;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -105,7 +107,7 @@ namespace SkypeRemoteControl.Tests
         }
 
         [Fact]
-        public void AppConfigPair_RoundTripsTheThreeValues()
+        public void AppConfigPair_RoundTripsTheThreeValuesAcrossARestart()
         {
             clsConfig config = new clsConfig();
             config.CurrentRemoteControl = "dvd";
@@ -113,11 +115,28 @@ namespace SkypeRemoteControl.Tests
             config.DelayBetweenSendsInMilliseconds = 250;
 
             config.SaveConfigurationToAppConfigXML();
-            clsConfig loaded = clsConfig.LoadConfigurationFromAppConfigXML();
 
-            Assert.Equal("dvd", loaded.CurrentRemoteControl);
-            Assert.Equal(4, loaded.NumOfRepetitions);
-            Assert.Equal(250, loaded.DelayBetweenSendsInMilliseconds);
+            // Mono's RefreshSection doesn't reread a section this process has read, so the load
+            // runs where a restart would: in a new domain over the saved file.
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+            setup.ConfigurationFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath;
+            AppDomain restarted = AppDomain.CreateDomain("restarted", null, setup);
+            try
+            {
+                restarted.DoCallBack(LoadFromAppConfigXML);
+                Assert.Equal("dvd 4 250", restarted.GetData("loaded"));
+            }
+            finally
+            {
+                AppDomain.Unload(restarted);
+            }
+        }
+
+        private static void LoadFromAppConfigXML()
+        {
+            clsConfig loaded = clsConfig.LoadConfigurationFromAppConfigXML();
+            AppDomain.CurrentDomain.SetData("loaded", loaded.CurrentRemoteControl + " " + loaded.NumOfRepetitions + " " + loaded.DelayBetweenSendsInMilliseconds);
         }
     }
 }
