@@ -90,12 +90,24 @@ namespace SkypeRemoteControl.Tests
     }
 
     /// <summary>
-    /// MainFrm opened as the program opens it, on one message-loop thread for all the tests.
+    /// MainFrm opened as the program opens it, on one message-loop thread for all the tests, or on
+    /// a thread of its own.
     /// </summary>
     public sealed class OpenForm : IDisposable
     {
-        private static readonly Control mLoop = StartLoop();
+        private static readonly Control mLoop;
         public readonly MainFrm Form;
+
+        static OpenForm()
+        {
+            Chat.TakeTheConsole();
+            mLoop = OnThreadOfItsOwn(() =>
+            {
+                Control loop = new Control();
+                loop.CreateControl();
+                return loop;
+            }, loop => Application.Run());
+        }
 
         public OpenForm()
         {
@@ -107,28 +119,35 @@ namespace SkypeRemoteControl.Tests
             });
         }
 
-        private static Control StartLoop()
+        /// <summary>
+        /// Opens the form as Program.Main does: Application.Run on a thread of its own, none of
+        /// whose windows was shown before.
+        /// </summary>
+        public OpenForm(bool asProgramOpensIt)
         {
-            Chat.TakeTheConsole();
-            Control loop = null;
-            ManualResetEvent started = new ManualResetEvent(false);
+            Form = (MainFrm)OnThreadOfItsOwn(() => new MainFrm(), form => Application.Run((MainFrm)form));
+        }
+
+        private static Control OnThreadOfItsOwn(Func<Control> create, Action<Control> run)
+        {
+            Control control = null;
+            ManualResetEvent created = new ManualResetEvent(false);
             Thread thread = new Thread(() =>
             {
-                loop = new Control();
-                loop.CreateControl();
-                started.Set();
-                Application.Run();
+                control = create();
+                created.Set();
+                run(control);
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            started.WaitOne();
-            return loop;
+            created.WaitOne();
+            return control;
         }
 
         public T On<T>(Func<T> action)
         {
-            return (T)mLoop.Invoke(action);
+            return (T)(Form ?? mLoop).Invoke(action);
         }
 
         public string Label(string name)

@@ -74,12 +74,14 @@ namespace SkypeRemoteControl.Tests
         }
 
         [Fact]
-        public void Visible_FalseKeepsTheWindowHiddenUntilItsMenuItemShowsIt()
+        public void Visible_FalseKeepsTheWindowHiddenAndAnsweringUntilItsMenuItemShowsIt()
         {
             Stored().SetValue("Visible", "False");
 
-            using (OpenForm program = new OpenForm())
+            using (OpenForm program = new OpenForm(true))
             {
+                program.WaitUntilAttached();
+                Assert.Contains("Supported Commands:", Chat.Ask("help?"));
                 Assert.False(program.On(() => program.Form.Visible));
 
                 program.Click("Visible");

@@ -87,11 +87,14 @@ namespace SkypeRemoteControl
         #region Overrides
 
         /// <summary>
-        /// The window shows only while the stored Visible preference is on.
+        /// The window stays shown only while the stored Visible preference is on. It is shown
+        /// once first, as a Windows Forms timer on a thread none of whose windows was ever shown
+        /// doesn't tick under Mono, and the timered buffer carries every attach and send.
         /// </summary>
-        protected override void SetVisibleCore(bool value)
+        protected override void OnShown(EventArgs e)
         {
-            base.SetVisibleCore(value && Settings.Visible);
+            base.OnShown(e);
+            Visible = Settings.Visible;
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
