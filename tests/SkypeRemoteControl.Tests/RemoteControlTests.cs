@@ -101,6 +101,8 @@ namespace SkypeRemoteControl.Tests
             Assert.Equal("Command succeed: 12 ((y))\nCommand succeed: power ((y))\nCommand failed: bogus ((n))", reply);
             Assert.Contains("Signal: remote tv, button 1, repeats 2\nSignal: remote tv, button 2, repeats 2\nSignal: remote tv, button power, repeats 2\n", mRunning.WinLIRC.Printed);
             Chat.Ask("delay:0");
+
+            Assert.Equal("Command succeed: 3 ((y))\nCommand succeed: 4 ((y))", Chat.Ask("3, 4"));
         }
     }
 }

@@ -140,6 +140,7 @@ namespace SkypeRemoteControl
                 objSubKey.SetValue("CurrentRemoteControl", CurrentRemoteControl);
                 objSubKey.SetValue("NumOfRepetitions", NumOfRepetitions);
                 objSubKey.SetValue("DelayBetweenSendsInMilliseconds", DelayBetweenSendsInMilliseconds);
+                objSubKey.Close();
             }
             catch
             {

@@ -273,9 +273,12 @@ namespace SkypeRemoteControl
               else if (lFirstSplitCommands[0].ToLower().Contains("rc:"))
               {
                 // Splits on every colon, so index 1 is only the text between the first and second
-                // colon. "rc:" with nothing after it has no index 1 and throws, which the outer
-                // catch swallows, so no reply is sent.
+                // colon. "rc:" with nothing after it selects the empty name, which no remote has.
                 string[] lRemoteControlSplitCommands = lFirstSplitCommands[0].Split(new string[] { ":" }/*Separator*/, StringSplitOptions.RemoveEmptyEntries);
+                if (lRemoteControlSplitCommands.Length < 2)
+                {
+                  lRemoteControlSplitCommands = new string[] { lRemoteControlSplitCommands[0], string.Empty };
+                }
 
                 //Remove all the spaces
                 lRemoteControlSplitCommands[1] = lRemoteControlSplitCommands[1].Replace(" ", "");//Remove all spaces
@@ -327,13 +330,13 @@ namespace SkypeRemoteControl
               {
                 string[] lDelaySplitCommands = lFirstSplitCommands[0].Split(new string[] { ":" }/*Separator*/, StringSplitOptions.RemoveEmptyEntries);
 
-                //Remove all the spaces
-                lDelaySplitCommands[1] = lDelaySplitCommands[1].Replace(" ", "");//Remove all spaces
-
                 try
                 {
-                  // Parse failures and overflow fall into the catch below, which replaces any
-                  // partial reply with a failure line.
+                  //Remove all the spaces
+                  lDelaySplitCommands[1] = lDelaySplitCommands[1].Replace(" ", "");//Remove all spaces
+
+                  // A missing value, parse failures and overflow fall into the catch below, which
+                  // replaces any partial reply with a failure line.
                   int lDelayInMilliseconds = int.Parse(lDelaySplitCommands[1]);
 
                   // Clamped to 0..10000 ms. For example, 25000 is stored as 10000 and -5 as 0,
@@ -364,11 +367,11 @@ namespace SkypeRemoteControl
               {
                 string[] lRepeatsSplitCommands = lFirstSplitCommands[0].Split(new string[] { ":" }/*Separator*/, StringSplitOptions.RemoveEmptyEntries);
 
-                //Remove all the spaces
-                lRepeatsSplitCommands[1] = lRepeatsSplitCommands[1].Replace(" ", "");//Remove all spaces
-
                 try
                 {
+                  //Remove all the spaces
+                  lRepeatsSplitCommands[1] = lRepeatsSplitCommands[1].Replace(" ", "");//Remove all spaces
+
                   int lRepeatsInMilliseconds = int.Parse(lRepeatsSplitCommands[1]);
 
                   // Clamped to 0..10, so 15 is stored as 10. The value is a repeat count, not
@@ -400,9 +403,11 @@ namespace SkypeRemoteControl
                 for (int lCommandIndex = 0; lCommandIndex < lFirstSplitCommands.Length; lCommandIndex++)
                 {
                   int lNumberOfCommands;
+                  // Spaces around an item, as in "1, 2", are dropped first.
+                  lFirstSplitCommands[lCommandIndex] = lFirstSplitCommands[lCommandIndex].Trim();
                   // An item that parses as an integer is sent one character at a time. For
-                  // example, "105" sends the buttons 1, 0 and 5. TryParse also accepts signs and
-                  // surrounding spaces, so "-1" sends "-" as a button.
+                  // example, "105" sends the buttons 1, 0 and 5. TryParse also accepts signs, so
+                  // "-1" sends "-" as a button.
                   bool lIsNumber = int.TryParse(lFirstSplitCommands[lCommandIndex], out lNumberOfCommands);
                   if (lIsNumber)
                   {//If it is 000 then send 0 3 times
