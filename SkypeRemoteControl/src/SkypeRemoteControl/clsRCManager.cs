@@ -372,20 +372,19 @@ namespace SkypeRemoteControl
                   //Remove all the spaces
                   lRepeatsSplitCommands[1] = lRepeatsSplitCommands[1].Replace(" ", "");//Remove all spaces
 
-                  int lRepeatsInMilliseconds = int.Parse(lRepeatsSplitCommands[1]);
+                  int lNumOfRepetitions = int.Parse(lRepeatsSplitCommands[1]);
 
-                  // Clamped to 0..10, so 15 is stored as 10. The value is a repeat count, not
-                  // milliseconds.
-                  if (lRepeatsInMilliseconds < 0)
+                  // Clamped to 0..10, so 15 is stored as 10.
+                  if (lNumOfRepetitions < 0)
                   {
-                    lRepeatsInMilliseconds = 0;
+                    lNumOfRepetitions = 0;
                   }
-                  if (lRepeatsInMilliseconds > 10)
+                  if (lNumOfRepetitions > 10)
                   {
-                    lRepeatsInMilliseconds = 10;
+                    lNumOfRepetitions = 10;
                   }
                   //change the repeats
-                  mConfig.NumOfRepetitions = lRepeatsInMilliseconds;
+                  mConfig.NumOfRepetitions = lNumOfRepetitions;
                   mConfig.SaveConfigurationToRegistry();
 
                   lResponseToClient.AppendLine("----------------------------------------");

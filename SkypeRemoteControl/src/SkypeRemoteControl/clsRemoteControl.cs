@@ -100,7 +100,7 @@ namespace SkypeRemoteControl
         /// </summary>
         private string SendRequestAndGetResponse(string request, out string statusMessage)
         {
-            string serverAnsswer = string.Empty;
+            string serverAnswer = string.Empty;
             statusMessage = string.Empty;
 
             #region Try
@@ -146,22 +146,22 @@ namespace SkypeRemoteControl
 
                                         if (receivedLen > 0)
                                         {
-                                            #region Translate receivedBuffer and Set serverAnsswer
+                                            #region Translate receivedBuffer and Set serverAnswer
 
-                                            serverAnsswer = Encoding.ASCII.GetString(receivedBuffer, 0, receivedLen);
+                                            serverAnswer = Encoding.ASCII.GetString(receivedBuffer, 0, receivedLen);
 
                                             #endregion
 
-                                            #region Check serverAnsswer
+                                            #region Check serverAnswer
 
                                             // Status comes from a substring test on the raw reply;
                                             // a reply with neither word leaves statusMessage
                                             // empty, which callers count as failure.
-                                            if (serverAnsswer.Contains("SUCCESS"))
+                                            if (serverAnswer.Contains("SUCCESS"))
                                             {
                                                 statusMessage = "Success";
                                             }
-                                            else if (serverAnsswer.Contains("ERROR"))
+                                            else if (serverAnswer.Contains("ERROR"))
                                             {
                                                 statusMessage = "Error";
                                             }
@@ -325,7 +325,7 @@ namespace SkypeRemoteControl
 
             #endregion
 
-            return serverAnsswer;
+            return serverAnswer;
         }
 
         private static string RemoveLineBreaks(string value)
