@@ -125,7 +125,7 @@ namespace SkypeRemoteControl
 				// false does not throw when the entry is already absent.
 				RegistryKey reg = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 				if (RunAtStartupValue)
-					reg.SetValue(GetAssemblyInfo.AssemblyProduct, Application.ExecutablePath.ToString());
+					reg.SetValue(GetAssemblyInfo.AssemblyProduct, Application.ExecutablePath);
 				else
 					reg.DeleteValue(GetAssemblyInfo.AssemblyProduct, false);
 
@@ -140,7 +140,7 @@ namespace SkypeRemoteControl
 
 				RegistryKey reg = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 				if (RunAtStartupValue)
-					reg.SetValue(GetAssemblyInfo.AssemblyProduct, Application.ExecutablePath.ToString());
+					reg.SetValue(GetAssemblyInfo.AssemblyProduct, Application.ExecutablePath);
 				else
 					reg.DeleteValue(GetAssemblyInfo.AssemblyProduct, false);
 			}

@@ -120,8 +120,8 @@ namespace SkypeRemoteControl
                 lConfig.CurrentRemoteControl = (string)objSubKey.GetValue("CurrentRemoteControl", string.Empty);
                 // SetValue with an int stores a DWORD, which unboxes back to int here. A value of
                 // another kind throws and leaves this and the later fields at their defaults.
-                lConfig.NumOfRepetitions = (int)objSubKey.GetValue("NumOfRepetitions", (int)0);
-                lConfig.DelayBetweenSendsInMilliseconds = (int)objSubKey.GetValue("DelayBetweenSendsInMilliseconds", (int)0);
+                lConfig.NumOfRepetitions = (int)objSubKey.GetValue("NumOfRepetitions", 0);
+                lConfig.DelayBetweenSendsInMilliseconds = (int)objSubKey.GetValue("DelayBetweenSendsInMilliseconds", 0);
             }
             catch
             {
@@ -149,9 +149,7 @@ namespace SkypeRemoteControl
 
         public bool IsConfigurationCorrect()
         {
-            bool lOk = true;
-
-            return lOk;
+            return true;
         }
     }
 }

@@ -109,7 +109,7 @@ namespace SkypeRemoteControl
                 
                 #endregion
             }
-            catch(Exception exc)
+            catch
             {
 
             }
@@ -169,7 +169,7 @@ namespace SkypeRemoteControl
                     mSetSkypeLibraryAttachState = null;
                 }
             }
-            catch (System.Exception exc)
+            catch
             {
 
             }
